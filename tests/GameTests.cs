@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine's state is static: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class GameTests
+{
+    static readonly string prefs = Path.Combine(Path.GetTempPath(), "football-prefs-" + Environment.ProcessId + ".txt");
+
+    // A launch with nothing saved.
+    static void NewGame(string scene = "Game")
+    {
+        File.Delete(prefs);
+        PlayerPrefs.path = prefs;
+        Example.Start(scene);
+    }
+
+    // A tap on the pitch point x, z of the Game scene's camera, 10 pixels a unit.
+    static string Tap(float x, float z) => $"tap {x * 10 + 50} {z * 10 + 100}";
+
+    static Transform PutBall(float x, float z)
+    {
+        Transform ball = GameObject.FindGameObjectWithTag("Ball").transform;
+        ball.localPosition = new Vector3(x, 0.5f, z);
+        return ball;
+    }
+
+    [Fact]
+    public void EnergyBarsFillFaintlyAndTwiceAsFastInRushTime()
+    {
+        NewGame();
+        Example.Run("wait 1");
+        EnergyController.Energy energy = EnergyController.energyController.energy;
+        Assert.Equal(0.5f, energy.attackerCurrentEnergy, 0.05f);
+        Assert.Equal(0.5f, energy.attackerEnergy[0].transform.localScale.x, 0.05f);
+        Assert.Equal(100, energy.attackerEnergy[0].color.a);
+        TimerController.timerController.timer = 10;
+        Example.Run("wait 1");
+        Assert.Equal(1.5f, energy.defenderCurrentEnergy, 0.05f);
+    }
+
+    [Fact]
+    public void TapsOnTheGroundsPlacePiecesPaidInEnergy()
+    {
+        NewGame();
+        Vector3 ball = GameObject.FindGameObjectWithTag("Ball").transform.position;
+        Assert.InRange(ball.x, -5, 5);
+        Assert.InRange(ball.z, -10, 0);
+        PutBall(3, -8);
+        Example.Run("wait 5");
+        Example.Run(Tap(-3, -5));
+        string screen = Example.Run(Tap(0, 5));
+        Assert.Contains("Attacker 1 at (-3.00, -5.00)", screen);
+        Assert.Contains("Defender 1 at (0.00, 5.00)", screen);
+        Assert.Single(GameObject.FindGameObjectsWithTag("Ball"));
+        Assert.Equal(1.5f, EnergyController.energyController.energy.attackerCurrentEnergy, 0.05f);
+        Assert.Equal(0.5f, EnergyController.energyController.energy.defenderCurrentEnergy, 0.05f);
+    }
+
+    [Fact]
+    public void TapsPlaceNothingWithoutEnergyNearTheBallOrPastEightAttackers()
+    {
+        NewGame();
+        PutBall(0, -5);
+        Example.Run(Tap(-3, -5));
+        Example.Run("wait 5");
+        Example.Run(Tap(0.9f, -4.2f));
+        SpawnController.spawnController.currentAttacker = 8;
+        Example.Run(Tap(-3, -5));
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Attacker"));
+        Assert.Equal(2.5f, EnergyController.energyController.energy.attackerCurrentEnergy, 0.05f);
+    }
+
+    [Fact]
+    public void TheRoundTimerCountsDownWithRushTimeAndEndsInADraw()
+    {
+        NewGame();
+        Example.Run("wait 44");
+        Assert.False(GameController.gameController.isRushTime);
+        Assert.Contains("Timer: 14s", Example.Run("wait 2"));
+        Assert.True(GameController.gameController.isRushTime);
+        Assert.Contains("Title: Draw", Example.Run("wait 15"));
+        Assert.Equal(1, ScoreController.scoreController.playerScore);
+        Assert.Equal(1, ScoreController.scoreController.enemyScore);
+        Assert.Equal(0, Time.timeScale);
+    }
+}
