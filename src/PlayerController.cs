@@ -431,10 +431,10 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// OnTriggerStay fires every frame while touching, so currentAttacker drops once per frame
-    /// until the piece is gone.
+    /// OnTriggerEnter fires once as the touch begins, so currentAttacker drops once for each
+    /// fallen piece.
     /// </summary>
-    void OnTriggerStay(Collider other)
+    void OnTriggerEnter(Collider other)
     {
         if (other.transform.tag == "Defender Fence")
         {

@@ -87,4 +87,63 @@ public class GameTests
         Assert.Equal(1, ScoreController.scoreController.enemyScore);
         Assert.Equal(0, Time.timeScale);
     }
+
+    [Fact]
+    public void AnAttackerTakesTheFreeBallAndScoresInTheDefenderGate()
+    {
+        NewGame();
+        Transform ball = PutBall(0, -5);
+        Example.Run("wait 3");
+        Example.Run(Tap(0, -7));
+        Example.Run("wait 2");
+        Assert.Equal("Attacker", ball.parent.tag);
+        Assert.Equal(1, ball.position.z - ball.parent.position.z, 0.01f);
+        Assert.Contains("Title: Attacker Win", Example.Run("wait 20"));
+        Assert.Equal(1, ScoreController.scoreController.playerScore);
+        Assert.Equal(0, Time.timeScale);
+    }
+
+    [Fact]
+    public void ATackleGreysBothPiecesAndPassesToTheNearestFreeAttacker()
+    {
+        NewGame();
+        PutBall(0, -5);
+        Example.Run("wait 5");
+        Example.Run(Tap(0, -7));
+        Example.Run(Tap(0, 3));
+        Example.Run("wait 2.5");
+        Example.Run(Tap(-4, -9));
+        string screen = Example.Run("wait 6");
+        Assert.Contains("held by Attacker 2", screen);
+        Assert.Contains("Attacker 1 Countdown: 1.8s", screen);
+        Assert.Matches(@"Attacker 1 at \(.*\) grey", screen);
+        Assert.Contains("Defender 1 at (0.00, 3.00) grey", screen);
+        screen = Example.Run("wait 2");
+        Assert.DoesNotContain("Countdown", screen);
+        Assert.DoesNotMatch(@"Attacker 1 at \(.*\) grey", screen);
+    }
+
+    [Fact]
+    public void ATackledCarrierWithNoOneToPassToLosesTheRound()
+    {
+        NewGame();
+        PutBall(0, -5);
+        Example.Run("wait 5");
+        Example.Run(Tap(0, -7));
+        Example.Run(Tap(0, 3));
+        Assert.Contains("Title: Defender Win", Example.Run("wait 10"));
+        Assert.Equal(1, ScoreController.scoreController.enemyScore);
+    }
+
+    [Fact]
+    public void AnAttackerWithoutTheBallFallsAtTheFenceAndIsCountedOffOnce()
+    {
+        NewGame();
+        PutBall(-4, -2);
+        Example.Run("wait 3");
+        Example.Run(Tap(4, -8));
+        Assert.Equal(1, SpawnController.spawnController.currentAttacker);
+        Assert.DoesNotContain("Attacker 1", Example.Run("wait 14"));
+        Assert.Equal(0, SpawnController.spawnController.currentAttacker);
+    }
 }
