@@ -54,7 +54,8 @@ public static class Example
         {
             return "Can't do \"" + line + "\" here; commands: tap X Y, key escape, axis Horizontal|Vertical V, slider V, click NAME, camera X Z, wait S";
         }
-        if (!Engine.quit)
+        // A scene loaded at the end of the last frame is shown after its own first frame.
+        if (!Engine.quit && Engine.Frame() && !Engine.quit)
             Engine.Frame();
         return Screen();
     }

@@ -9,6 +9,8 @@ public static class Scenes
     public static void Register()
     {
         Engine.scenes["Game"] = Game;
+        Engine.scenes["Penalty"] = Penalty;
+        Engine.scenes["Main Menu"] = () => Make("MainMenuController").AddComponent<MainMenuController>();
     }
 
     static void Game()
@@ -49,6 +51,26 @@ public static class Scenes
         Button("ExitGame", game.panelMenuWin, game.ExitGame);
         Engine.Serialize(game, "sliderAR", Make("AR", canvas).AddComponent<Slider>(), "audio", game.gameObject.AddComponent<AudioSource>(),
             "audioStart", Clip("Start", 2), "audioEnd", Clip("End", 2));
+    }
+
+    static void Penalty()
+    {
+        Make("Main Camera").AddComponent<Camera>().transform.localPosition = new Vector3(0, 20, 0);
+        Transform canvas = Make("Canvas").transform;
+        var penalty = Make("PenaltyController").AddComponent<PenaltyController>();
+        penalty.textTimer = Label("Timer", canvas);
+        penalty.panelMenu = Make("Panel", canvas, active: false);
+        penalty.textTitleMenu = Label("Title", penalty.panelMenu.transform);
+        Button("PlayAgain", penalty.panelMenu, penalty.PlayAgain);
+        Button("ExitGame", penalty.panelMenu, penalty.ExitGame);
+        Engine.Serialize(penalty, "prefabBall", Ball(), "timer", 30f,
+            "groundAttacker", Box("Ground Attacker", null, 0, 0, -5, 10, 0, 10), "groundDefender", Box("Ground Defender", null, 0, 0, 5, 10, 0, 10),
+            "leftFence", Box("Left Fence", null, -5.5f, 0.5f, 0, 1, 1, 22), "rightFence", Box("Right Fence", null, 5.5f, 0.5f, 0, 1, 1, 22),
+            "topFence", Box("Top Fence", null, 0, 0.5f, 11.5f, 10, 1, 1), "bottomFence", Box("Bottom Fence", null, 0, 0.5f, -10.5f, 10, 1, 1));
+        Box("Defender Gate", null, 0, 0.5f, 10.5f, 4, 1, 1);
+        GameObject player = Box("Player", null, 0, 0.5f, -4, 1, 1, 1);
+        player.AddComponent<Rigidbody>();
+        player.AddComponent<MovementController>();
     }
 
     static GameObject Pitch()

@@ -146,4 +146,70 @@ public class GameTests
         Assert.DoesNotContain("Attacker 1", Example.Run("wait 14"));
         Assert.Equal(0, SpawnController.spawnController.currentAttacker);
     }
+
+    [Fact]
+    public void NextRoundKeepsRoundAndScoresSwapsRolesAndIsSavedUntilEscape()
+    {
+        NewGame();
+        TimerController.timerController.timer = 0.1f;
+        Example.Run("wait 0.2");
+        Assert.Contains("Title: Draw", Example.Run("click PlayAgain"));
+        string screen = Example.Run("click NextRound");
+        Assert.Contains("Round: 2", screen);
+        Assert.Contains("Player Score: 1", screen);
+        Assert.Contains("Enemy Score: 1", screen);
+        Assert.Contains("Attacker: Enemy - AI (Attacker)", screen);
+        Assert.Contains("Defender: Player (Defender)", screen);
+        Example.Start("Game");
+        Assert.Contains("Round: 2", Example.Screen());
+        Assert.Contains("the game has quit", Example.Run("key escape"));
+        Example.Start("Game");
+        Assert.Contains("Player Score: 0", Example.Screen());
+        Assert.Contains("Round: 1", Example.Screen());
+    }
+
+    [Fact]
+    public void TheEndOfRoundFiveOpensThePenaltyScene()
+    {
+        NewGame();
+        PlayerPrefs.SetInt("IsPlaying", 1);
+        PlayerPrefs.SetInt("RoundGame", 4);
+        Example.Start("Game");
+        Assert.Contains("Round: 5", Example.Screen());
+        TimerController.timerController.timer = 0.1f;
+        Assert.Contains("Scene: Penalty", Example.Run("wait 0.2"));
+    }
+
+    [Fact]
+    public void ThePenaltyPlayerCarriesTheBallIntoTheGate()
+    {
+        NewGame("Penalty");
+        Example.Run("axis Vertical 1");
+        string screen = Example.Run("wait 16");
+        Assert.Contains("Title: Player Win", screen);
+        Assert.Contains("held by Player", screen);
+        Assert.Equal(0, Time.timeScale);
+    }
+
+    [Fact]
+    public void ThePenaltyEndsInGameOverAndPlayAgainStartsTheGameOver()
+    {
+        NewGame("Penalty");
+        PlayerPrefs.SetInt("IsPlaying", 1);
+        PlayerPrefs.SetInt("RoundGame", 4);
+        Assert.Contains("Title: Game Over", Example.Run("wait 31"));
+        string screen = Example.Run("click PlayAgain");
+        Assert.Contains("Scene: Game", screen);
+        Assert.Contains("Round: 1", screen);
+    }
+
+    [Fact]
+    public void EscapeInTheMenuWipesSavedProgressAndQuits()
+    {
+        NewGame("Main Menu");
+        PlayerPrefs.SetInt("RoundGame", 3);
+        Assert.Contains("the game has quit", Example.Run("key escape"));
+        Example.Start("Main Menu");
+        Assert.Equal(0, PlayerPrefs.GetInt("RoundGame"));
+    }
 }

@@ -51,7 +51,8 @@ namespace UnityEngine
         static FieldInfo Field(Type type, string name) =>
             type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? Field(type.BaseType, name);
 
-        public static void Frame()
+        /// <summary>Runs one frame; true when it ended by loading a scene.</summary>
+        public static bool Frame()
         {
             List<MonoBehaviour> behaviours = Active().SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
@@ -77,12 +78,12 @@ namespace UnityEngine
             toDestroy.Clear();
             Time.unscaledTime += frameTime;
             Input.Reset(false);
-            if (pendingScene != null)
-            {
-                string scene = pendingScene;
-                pendingScene = null;
-                Load(scene);
-            }
+            if (pendingScene == null)
+                return false;
+            string scene = pendingScene;
+            pendingScene = null;
+            Load(scene);
+            return true;
         }
 
         static void Load(string scene)
