@@ -78,6 +78,8 @@ public static class Example
                 lines.Add("Button: " + obj.name);
             Vector3 position = obj.transform.position;
             string place = $" at ({position.x:0.00}, {position.z:0.00})";
+            if (obj.name is "Placement Indicator" or "Pitch(Clone)")
+                lines.Add($"{obj.name}{place}, scale {obj.transform.localScale.x:0.0}");
             if (labels.TryGetValue(obj, out string label))
                 lines.Add(label + place + (obj.GetComponent<MeshRenderer>()?.material?.name == "Grayscale" ? " grey" : "")
                     + (obj.transform.parent != null && labels.TryGetValue(obj.transform.parent.gameObject, out string holder) ? ", held by " + holder : ""));

@@ -3,20 +3,34 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.XR.ARFoundation;
 
 public static class Scenes
 {
     public static void Register()
     {
-        Engine.scenes["Game"] = Game;
+        Engine.scenes["Game"] = () => Game(false);
+        Engine.scenes["AR Scene"] = () => Game(true);
         Engine.scenes["Penalty"] = Penalty;
         Engine.scenes["Main Menu"] = () => Make("MainMenuController").AddComponent<MainMenuController>();
     }
 
-    static void Game()
+    // In AR Scene the pitch is the prefab that a tap places on the device's floor plane, 4 x 4 units
+    // about the origin, and the phone's view is 1 x 2 units: the size of the placed pitch.
+    static void Game(bool ar)
     {
-        Make("Main Camera").AddComponent<Camera>().transform.localPosition = new Vector3(0, 20, 0);
-        Pitch();
+        var camera = Make("Main Camera").AddComponent<Camera>();
+        camera.transform.localPosition = new Vector3(0, 20, 0);
+        GameObject pitch = Pitch();
+        if (ar)
+        {
+            camera.orthographicSize = 1;
+            Engine.MakePrefab(pitch);
+            Make("AR Session Origin").AddComponent<ARRaycastManager>().planes.Add((new Vector3(0, 0, 0), new Vector2(4, 4)));
+            var placement = Make("ARPlacement").AddComponent<ARPlacement>();
+            placement.arObjectToSpawn = pitch;
+            placement.placementIndicator = Make("Placement Indicator");
+        }
         Transform canvas = Make("Canvas").transform;
         Make("ScoreController").AddComponent<ScoreController>();
 

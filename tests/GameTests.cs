@@ -212,4 +212,32 @@ public class GameTests
         Example.Start("Main Menu");
         Assert.Equal(0, PlayerPrefs.GetInt("RoundGame"));
     }
+
+    [Fact]
+    public void TheARSliderSwitchesScenesAndTheChoiceIsKept()
+    {
+        NewGame();
+        Assert.Contains("Scene: AR Scene", Example.Run("slider 1"));
+        Assert.Contains("Scene: AR Scene", Example.Run("wait 1"));
+        Assert.Equal(1, PlayerPrefs.GetFloat("AR Value"));
+        Example.Run("slider 0");
+        Assert.Contains("Scene: Game", Example.Run("wait 1"));
+    }
+
+    [Fact]
+    public void ATapPlacesThePitchOnceWhereTheIndicatorLiesOnThePlane()
+    {
+        NewGame("AR Scene");
+        Example.Run("camera 5 5");
+        Assert.DoesNotContain("Placement Indicator", Example.Run("wait 0.1"));
+        Example.Run("camera 1 -1");
+        Assert.Contains("Placement Indicator at (1.00, -1.00)", Example.Run("wait 0.1"));
+        Example.Run("tap 50 100");
+        string screen = Example.Run("tap 50 100");
+        Assert.Contains("Pitch(Clone) at (1.00, -1.00), scale 0.1", screen);
+        Assert.Single(GameObject.FindGameObjectsWithTag("Defender Gate"));
+        Assert.DoesNotContain("Placement Indicator", screen);
+        Example.Run("wait 5");
+        Assert.Contains("Attacker 1", Example.Run("tap 50 50"));
+    }
 }
