@@ -237,6 +237,7 @@ public class GameTests
         Assert.Contains("Pitch(Clone) at (1.00, -1.00), scale 0.1", screen);
         Assert.Single(GameObject.FindGameObjectsWithTag("Defender Gate"));
         Assert.DoesNotContain("Placement Indicator", screen);
+        PutBall(-4, -9);
         Example.Run("wait 5");
         Assert.Contains("Attacker 1", Example.Run("tap 50 50"));
     }
