@@ -28,6 +28,15 @@ public class GameTests
         return ball;
     }
 
+    static void AttackerBesideTheBallAndDefenderUpTheMiddle()
+    {
+        NewGame();
+        PutBall(0, -5);
+        Example.Run("wait 5");
+        Example.Run(Tap(0, -7));
+        Example.Run(Tap(0, 3));
+    }
+
     [Fact]
     public void EnergyBarsFillFaintlyAndTwiceAsFastInRushTime()
     {
@@ -106,11 +115,7 @@ public class GameTests
     [Fact]
     public void ATackleGreysBothPiecesAndPassesToTheNearestFreeAttacker()
     {
-        NewGame();
-        PutBall(0, -5);
-        Example.Run("wait 5");
-        Example.Run(Tap(0, -7));
-        Example.Run(Tap(0, 3));
+        AttackerBesideTheBallAndDefenderUpTheMiddle();
         Example.Run("wait 2.5");
         Example.Run(Tap(-4, -9));
         string screen = Example.Run("wait 6");
@@ -126,11 +131,7 @@ public class GameTests
     [Fact]
     public void ATackledCarrierWithNoOneToPassToLosesTheRound()
     {
-        NewGame();
-        PutBall(0, -5);
-        Example.Run("wait 5");
-        Example.Run(Tap(0, -7));
-        Example.Run(Tap(0, 3));
+        AttackerBesideTheBallAndDefenderUpTheMiddle();
         Assert.Contains("Title: Defender Win", Example.Run("wait 10"));
         Assert.Equal(1, ScoreController.scoreController.enemyScore);
     }
