@@ -57,7 +57,9 @@ namespace UnityEngine
         {
             AnimatorState state = current;
             current = null;
-            foreach (StateMachineBehaviour behaviour in state?.behaviours ?? new StateMachineBehaviour[0])
+            if (state == null)
+                return;
+            foreach (StateMachineBehaviour behaviour in state.behaviours)
                 behaviour.OnStateExit(this, new AnimatorStateInfo { normalizedTime = time / state.length }, 0);
         }
     }

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         public static string sceneName;
         public static bool quit;
-        internal static int created;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> toDestroy = new List<Object>();
         internal static string pendingScene;

@@ -41,7 +41,6 @@ namespace UnityEngine
         public readonly Transform transform;
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
-        internal readonly int order = Engine.created++;
 
         public GameObject(string name)
         {

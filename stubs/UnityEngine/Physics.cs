@@ -34,12 +34,14 @@ namespace UnityEngine
         internal bool Hit(Ray ray, out float distance)
         {
             float near = 0, far = float.MaxValue;
+            distance = 0;
             for (int i = 0; i < 3; i++)
             {
                 if (ray.direction[i] == 0)
                 {
+                    // A ray along the box's faces misses a box that it runs beside.
                     if (ray.origin[i] < min[i] || ray.origin[i] > max[i])
-                        near = float.MaxValue;
+                        return false;
                     continue;
                 }
                 float first = (min[i] - ray.origin[i]) / ray.direction[i], second = (max[i] - ray.origin[i]) / ray.direction[i];
