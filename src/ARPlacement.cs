@@ -63,7 +63,7 @@ public class ARPlacement : MonoBehaviour
 	{
         // Casts from the centre of the view, so the indicator follows where the camera points
         // rather than a touch.
-        var screenCenter = Camera.current.ViewportToScreenPoint(new Vector3(0.5f, 0.5f));
+        var screenCenter = Camera.main.ViewportToScreenPoint(new Vector3(0.5f, 0.5f));
         var hits = new List<ARRaycastHit>();
         aRRaycastManager.Raycast(screenCenter, hits, TrackableType.Planes);
 

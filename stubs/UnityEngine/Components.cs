@@ -71,7 +71,6 @@ namespace UnityEngine
         public int pixelWidth = 100, pixelHeight = 200;
 
         public static Camera main => Object.FindObjectOfType<Camera>();
-        public static Camera current => main;
         float pixelsPerUnit => pixelHeight / (2 * orthographicSize);
 
         public Ray ScreenPointToRay(Vector3 position) => new Ray(
