@@ -62,9 +62,9 @@ public class PlayerController : MonoBehaviour
         // this point.
         if (isDefender)
         {
-            defenderPosition.x = gameObject.transform.localPosition.x;
-            defenderPosition.y = gameObject.transform.localPosition.y;
-            defenderPosition.z = gameObject.transform.localPosition.z;
+            defenderPosition.x = gameObject.transform.position.x;
+            defenderPosition.y = gameObject.transform.position.y;
+            defenderPosition.z = gameObject.transform.position.z;
         }
     }
 
@@ -117,7 +117,7 @@ public class PlayerController : MonoBehaviour
                         // pickup in OnCollisionEnter can fire.
                         GetComponentInChildren<BoxCollider>().isTrigger = false;
                         rb.isKinematic = false;
-                        transform.LookAt(new Vector3(ball.transform.position.x, transform.localPosition.y, ball.transform.position.z));
+                        transform.LookAt(new Vector3(ball.transform.position.x, transform.position.y, ball.transform.position.z));
                         transform.position += transform.forward * attackerNormalSpeed * Time.deltaTime;
                     }
                     else
@@ -127,7 +127,7 @@ public class PlayerController : MonoBehaviour
                         transform.position += transform.forward * attackerNormalSpeed * Time.deltaTime;
                         // With no free ball nearby the attacker keeps its own x and heads straight
                         // along z toward the defender gate.
-                        transform.LookAt(new Vector3(transform.localPosition.x, transform.localPosition.y, defenderGate.transform.localPosition.z));
+                        transform.LookAt(transform.parent.TransformPoint(new Vector3(transform.localPosition.x, transform.localPosition.y, defenderGate.transform.localPosition.z)));
                     }
 
                 }
@@ -148,7 +148,7 @@ public class PlayerController : MonoBehaviour
                     {
                         transform.position += transform.forward * attackerCarryingSpeed * Time.deltaTime;
                     }
-                    transform.LookAt(new Vector3(defenderGate.transform.localPosition.x, transform.localPosition.y, defenderGate.transform.localPosition.z));
+                    transform.LookAt(transform.parent.TransformPoint(new Vector3(defenderGate.transform.localPosition.x, transform.localPosition.y, defenderGate.transform.localPosition.z)));
 
                     // The dribble clip restarts only when nothing is playing, so it does not cut
                     // off the pass sound.
@@ -170,12 +170,12 @@ public class PlayerController : MonoBehaviour
                 {
                     GetComponentInChildren<BoxCollider>().isTrigger = true;
                     rb.isKinematic = true;
-                    transform.LookAt(new Vector3(transform.localPosition.x, transform.localPosition.y, attackerGate.transform.localPosition.z));
+                    transform.LookAt(transform.parent.TransformPoint(new Vector3(transform.localPosition.x, transform.localPosition.y, attackerGate.transform.localPosition.z)));
 
                     return;
                 }
 
-                transform.LookAt(new Vector3(nearestPlayer.transform.localPosition.x, transform.localPosition.y, nearestPlayer.transform.localPosition.z));
+                transform.LookAt(transform.parent.TransformPoint(new Vector3(nearestPlayer.transform.localPosition.x, transform.localPosition.y, nearestPlayer.transform.localPosition.z)));
                 if (nearestPlayer.GetComponent<PlayerController>().isActive
                     && nearestPlayer.transform.localPosition.x < transform.localPosition.x + areaDetect
                     && nearestPlayer.transform.localPosition.x > transform.localPosition.x - areaDetect
@@ -240,7 +240,7 @@ public class PlayerController : MonoBehaviour
                 }
                 else
                 {
-                    transform.LookAt(new Vector3(transform.localPosition.x, transform.localPosition.y, attackerGate.transform.localPosition.z));
+                    transform.LookAt(transform.parent.TransformPoint(new Vector3(transform.localPosition.x, transform.localPosition.y, attackerGate.transform.localPosition.z)));
                     isActive = true;
                 }
             }
@@ -267,7 +267,7 @@ public class PlayerController : MonoBehaviour
                 }
                 else
                 {
-                    transform.LookAt(new Vector3(transform.localPosition.x, transform.localPosition.y, attackerGate.transform.localPosition.z));
+                    transform.LookAt(transform.parent.TransformPoint(new Vector3(transform.localPosition.x, transform.localPosition.y, attackerGate.transform.localPosition.z)));
                 }
             }
         }
@@ -393,7 +393,7 @@ public class PlayerController : MonoBehaviour
                         audio.Play();
                         GameController.gameController.isBallChased = false;
                         GameController.gameController.attackerWithBall = null;
-                        ball.transform.SetParent(null);
+                        ball.transform.SetParent(transform.parent);
                         ball.transform.GetComponent<BallController>().isChased = false;
                         ball.transform.GetComponent<BallController>().isPass = true;
                         isChaseBall = false;

@@ -99,19 +99,21 @@ public class SpawnController : MonoBehaviour
 
         if (Physics.Raycast(ray, out RaycastHit hitData))
         {
+            // The hit is taken into the space of the pitch that holds the pieces and the ball.
+            Vector3 hitPoint = gameObject.transform.parent.InverseTransformPoint(hitData.point);
             // Attackers cannot be placed within one unit of the ball on either x or z.
             if (hitData.transform.tag == "Ground Attacker"
-                && (hitData.point.x > ball.transform.localPosition.x + 1
-                || hitData.point.x < ball.transform.localPosition.x - 1
-                || hitData.point.z > ball.transform.localPosition.z + 1
-                || hitData.point.z < ball.transform.localPosition.z - 1))
+                && (hitPoint.x > ball.transform.localPosition.x + 1
+                || hitPoint.x < ball.transform.localPosition.x - 1
+                || hitPoint.z > ball.transform.localPosition.z + 1
+                || hitPoint.z < ball.transform.localPosition.z - 1))
             {
                 if(hitData.transform.tag != "Attacker")
                 {
                     EnergyController.energyController.SpawnAttacker();
                     GameObject attacker = Instantiate(prefabAttacker);
                     attacker.transform.SetParent(gameObject.transform.parent);
-                    attacker.transform.localPosition = new Vector3(hitData.point.x, hitData.transform.localPosition.y + 0.5f, hitData.point.z);
+                    attacker.transform.localPosition = new Vector3(hitPoint.x, hitData.transform.localPosition.y + 0.5f, hitPoint.z);
                     attacker.transform.localScale = new Vector3(1, 1, 1);
                     currentAttacker++;
                 } 
@@ -126,6 +128,7 @@ public class SpawnController : MonoBehaviour
 
         if (Physics.Raycast(ray, out RaycastHit hitData))
         {
+            Vector3 hitPoint = gameObject.transform.parent.InverseTransformPoint(hitData.point);
             if (hitData.transform.tag == "Ground Defender")
             {
                 if(hitData.transform.tag != "Defender")
@@ -133,7 +136,7 @@ public class SpawnController : MonoBehaviour
                     EnergyController.energyController.SpawnDefender();
                     GameObject defender = Instantiate(prefabDefender);
                     defender.transform.SetParent(gameObject.transform.parent);
-                    defender.transform.localPosition = new Vector3(hitData.point.x, hitData.transform.localPosition.y + 0.5f, hitData.point.z);
+                    defender.transform.localPosition = new Vector3(hitPoint.x, hitData.transform.localPosition.y + 0.5f, hitPoint.z);
                     defender.transform.localScale = new Vector3(1, 1, 1);
 
                     currentDefender++;

@@ -226,7 +226,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ATapPlacesThePitchOnceWhereTheIndicatorLiesOnThePlane()
+    public void ATapPlacesThePitchOnceWhereTheIndicatorLiesOnThePlaneAndPiecesPlayOnIt()
     {
         NewGame("AR Scene");
         Example.Run("camera 5 5");
@@ -238,8 +238,18 @@ public class GameTests
         Assert.Contains("Pitch(Clone) at (1.00, -1.00), scale 0.1", screen);
         Assert.Single(GameObject.FindGameObjectsWithTag("Defender Gate"));
         Assert.DoesNotContain("Placement Indicator", screen);
-        PutBall(-4, -9);
+        PutBall(0, -5);
         Example.Run("wait 5");
-        Assert.Contains("Attacker 1", Example.Run("tap 50 50"));
+        Assert.DoesNotContain("Attacker 1", Example.Run("tap 55 55"));
+        Example.Run("tap 50 30");
+        Example.Run("tap 50 130");
+        screen = Example.Run("tap 10 10");
+        Assert.Contains("Attacker 1 at (1.00, -1.70)", screen);
+        Assert.Contains("Defender 1 at (1.00, -0.70)", screen);
+        Assert.Contains("Attacker 2 at (0.60, -1.90)", screen);
+        screen = Example.Run("wait 1.5");
+        Assert.Contains("held by Attacker 2", screen);
+        Assert.Contains("Defender 1 at (1.00, -0.70) grey", screen);
+        Assert.Contains("Title: Attacker Win", Example.Run("wait 1"));
     }
 }

@@ -131,6 +131,10 @@ namespace UnityEngine
             localScale = Vector3.Divide(worldScale, parentScale);
         }
 
+        public Vector3 TransformPoint(Vector3 localPoint) => position + Vector3.Scale(lossyScale, localPoint);
+
+        public Vector3 InverseTransformPoint(Vector3 worldPoint) => Vector3.Divide(worldPoint - position, lossyScale);
+
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
         {
             this.position = position;
