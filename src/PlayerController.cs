@@ -274,9 +274,9 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks the closest other active attacker that does not hold the ball; the piece starts as its
-    /// own nearest, and the "|| nearestPlayer == gameObject" clause replaces itself with the first
-    /// entry checked.
+    /// Picks the closest other active attacker that does not hold the ball, or none; each search
+    /// starts from the piece itself, which the "|| nearestPlayer == gameObject" clause replaces with
+    /// the first such attacker checked.
     /// </summary>
     private void CheckNearestAttacker()
     {
@@ -286,6 +286,7 @@ public class PlayerController : MonoBehaviour
         // unless the list is empty.
         if (SpawnController.spawnController.listPlayer != null && SpawnController.spawnController.listPlayer.Length > 1)
         {
+            nearestPlayer = gameObject;
             for (int i = 0; i < SpawnController.spawnController.listPlayer.Length; i++)
             {
                 if (nearestPlayer == null)
@@ -297,15 +298,18 @@ public class PlayerController : MonoBehaviour
                     float distanceToCurrent = (transform.position - SpawnController.spawnController.listPlayer[i].transform.position).sqrMagnitude;
                     float distanceToNearest = (transform.position - nearestPlayer.transform.position).sqrMagnitude;
 
-                    if (distanceToCurrent < distanceToNearest
+                    if ((distanceToCurrent < distanceToNearest || nearestPlayer == gameObject)
                         && SpawnController.spawnController.listPlayer[i] != gameObject
                         && SpawnController.spawnController.listPlayer[i].GetComponent<PlayerController>().isActive
-                        && !SpawnController.spawnController.listPlayer[i].GetComponent<PlayerController>().isChaseBall
-                        || nearestPlayer == gameObject)
+                        && !SpawnController.spawnController.listPlayer[i].GetComponent<PlayerController>().isChaseBall)
                     {
                         nearestPlayer = SpawnController.spawnController.listPlayer[i];
                     }
                 }
+            }
+            if (nearestPlayer == gameObject)
+            {
+                nearestPlayer = null;
             }
         }
         else if (SpawnController.spawnController.listPlayer.Length == 0)

@@ -132,7 +132,10 @@ public class GameTests
     public void ATackledCarrierWithNoOneToPassToLosesTheRound()
     {
         AttackerBesideTheBallAndDefenderUpTheMiddle();
-        Assert.Contains("Title: Defender Win", Example.Run("wait 10"));
+        // A second attacker is still spawning, so not yet one to pass to, when the tackle comes.
+        Example.Run("wait 7.4");
+        Example.Run(Tap(-4, -9));
+        Assert.Contains("Title: Defender Win", Example.Run("wait 2"));
         Assert.Equal(1, ScoreController.scoreController.enemyScore);
     }
 
