@@ -436,10 +436,15 @@ public class PlayerController : MonoBehaviour
 
     /// <summary>
     /// OnTriggerEnter fires once as the touch begins, so currentAttacker drops once for each
-    /// fallen piece.
+    /// fallen piece, even one that meets a fence piece and the gate together.
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
+        if (anim.GetBool("isDestroyed"))
+        {
+            return;
+        }
+
         if (other.transform.tag == "Defender Fence")
         {
             anim.SetBool("isDestroyed", true);

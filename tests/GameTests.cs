@@ -144,9 +144,11 @@ public class GameTests
     {
         NewGame();
         PutBall(-4, -2);
-        Example.Run("wait 3");
+        Example.Run("wait 5");
         Example.Run(Tap(4, -8));
-        Assert.Equal(1, SpawnController.spawnController.currentAttacker);
+        // This one meets the fence and the gate at once.
+        Example.Run(Tap(2, -8));
+        Assert.Equal(2, SpawnController.spawnController.currentAttacker);
         Assert.DoesNotContain("Attacker 1", Example.Run("wait 14"));
         Assert.Equal(0, SpawnController.spawnController.currentAttacker);
     }
