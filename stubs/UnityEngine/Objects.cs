@@ -117,8 +117,8 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parent == null ? localPosition : parent.position + Vector3.Scale(parentScale, localPosition);
-            set => localPosition = parent == null ? value : Vector3.Divide(value - parent.position, parentScale);
+            get => parent == null ? localPosition : parent.TransformPoint(localPosition);
+            set => localPosition = parent == null ? value : parent.InverseTransformPoint(value);
         }
 
         public void SetParent(Transform newParent)
